@@ -1,0 +1,96 @@
+using UnityEngine;
+
+public class AttackModeSoldier : BaseState
+{
+	private Soldier soldierRef;
+
+	private int animationHash;
+
+	private bool run;
+
+	private float timerAttack;
+
+	private SoundFXManager sfxMng;
+
+	public override int TypeIdentifier => 4;
+
+	public AttackModeSoldier(BaseStateMachine stateMachine, Soldier newKni)
+		: base(stateMachine)
+	{
+		soldierRef = newKni;
+		animationHash = Animator.StringToHash("Attacking");
+		// The sound manager is fetched once, at construction, rather than on each entry.
+		sfxMng = ObjRegistry.GetObj<SoundFXManager>();
+	}
+
+	public override void EnterState()
+	{
+		base.EnterState();
+		soldierRef.Animator.SetBool(animationHash, value: true);
+		soldierRef.PlayerOrderReceived = false;
+		// The timer restarts so the first hit waits for timeAttackReload.
+		timerAttack = 0f;
+	}
+
+	public override void Update(float dt)
+	{
+		base.Update(dt);
+		if ((bool)soldierRef.Enemy)
+		{
+			Vector3 forward = soldierRef.Enemy.transform.position - soldierRef.transform.position;
+			soldierRef.transform.rotation = Quaternion.LookRotation(forward);
+			timerAttack += Time.deltaTime;
+			if (timerAttack >= soldierRef.timeAttackReload)
+			{
+				timerAttack = 0f;
+				soldierRef.Enemy.TakeDamage(soldierRef.damage);
+			}
+			// A zero timer marks the frame of a hit, when the attack sound plays.
+			if (timerAttack == 0f && sfxMng != null && soldierRef.onAttackSound != null)
+			{
+				sfxMng.PlaySound(soldierRef.onAttackSound, soldierRef.attackVolume);
+			}
+			timerAttack += Time.deltaTime;
+		}
+	}
+
+	public override void ExitState()
+	{
+		base.ExitState();
+		soldierRef.Animator.SetBool(animationHash, value: false);
+	}
+
+	/// <summary>
+	/// Chasing takes two calls. The first frees the obstacle once the foe is beyond its radius plus
+	/// 0.75. The next sets the destination and switches to run (1).
+	/// </summary>
+	public override int MustChangeState()
+	{
+		if (soldierRef.Dead)
+		{
+			return 2;
+		}
+		// A player order overrides the fight and is cleared so it is acted on only once.
+		if (soldierRef.PlayerOrderReceived)
+		{
+			soldierRef.PlayerOrderReceived = false;
+			return 1;
+		}
+		if ((bool)soldierRef.Enemy)
+		{
+			if (run)
+			{
+				soldierRef.Moving = true;
+				soldierRef.NewDestination = soldierRef.Enemy.transform.position;
+				run = false;
+				return 1;
+			}
+			if (Vector3.Distance(soldierRef.transform.position, soldierRef.Enemy.transform.position) > soldierRef.Enemy.NavMeshObstacle.radius + 0.75f)
+			{
+				soldierRef.NavMeshObstacle.enabled = false;
+				run = true;
+			}
+		}
+		return TypeIdentifier;
+	}
+}

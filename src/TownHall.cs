@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class TownHall : BaseBuild
+{
+    public override ClickableTypes ClickableType { get { return ClickableTypes.TownHall; } }
+
+    /// <summary>
+    /// These methods hide BaseBuild's Start and Update, so a town hall never builds up.
+    /// </summary>
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+}
