@@ -1,13 +1,13 @@
 /// <summary>
 /// Count is kept last so it equals the number of states.
 /// </summary>
-public enum CatapultStates
+public enum CatapultStateEnum
 {
-    Idle,
-    Run,
-    Dead,
-    Destroy,
-    ShootMode,
+    IdleCatapult,
+    RunCatapult,
+    DyingCatapult,
+    DestroyCatapult,
+    ShootModeCatapult,
 
     Count
 }

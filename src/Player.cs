@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum PlayerStates { DraggingBuild, Default}
 
 public class Player : MonoBehaviour
 {

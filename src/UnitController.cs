@@ -403,8 +403,7 @@ public class UnitController : MonoBehaviour
                         b2.PlayerOrderReceived = true;
                         b2.NewDestination = hit.point;
                         // orderCreated makes MoveUnits form a new group on the next frame using
-                        // hit.point, which CheckResources and CheckClickableMask may overwrite
-                        // first.
+                        // hit.point; CheckResources and CheckClickableMask use hits of their own.
                         orderCreated = true;
                         b2.Enemy = null;
                     }
@@ -422,6 +421,7 @@ public class UnitController : MonoBehaviour
 
     private void CheckResources(Ray ray)           //Recursos para ver si estamos cortando oro, madera, etc.
     {
+        RaycastHit hit;
         if (Physics.Raycast(ray, out hit, RaycastPrefs.MaxRayDistToResources, RaycastPrefs.ResourcesLayerMask))
         {
             for (int i = 0; i < selectedElements.Count; i++)
@@ -476,6 +476,7 @@ public class UnitController : MonoBehaviour
 
     private void CheckClickableMask(Ray ray)
     {
+        RaycastHit hit;
         if (Physics.Raycast(ray, out hit, RaycastPrefs.MaxRayDistToResources, RaycastPrefs.ClickableLayerMask))
         {
             BaseBuild b2 = hit.collider.GetComponent<BaseBuild>();

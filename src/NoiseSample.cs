@@ -1,0 +1,6 @@
+/// <summary>
+/// The value a NoiseMethod returns.
+/// </summary>
+public struct NoiseSample
+{
+}

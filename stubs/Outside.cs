@@ -1,0 +1,30 @@
+// Small working replacements of outside code that can't be had here (an outline effect, the
+// post-processing utilities and a sample pause menu), written from how this project's scripts call
+// them; not that code.
+
+namespace cakeslice
+{
+    /// <summary>The selection outline: a component that the selection switches on and off.</summary>
+    public class Outline : UnityEngine.MonoBehaviour { }
+}
+
+namespace UnityEngine.PostProcessing
+{
+    public static class GraphicsUtils
+    {
+        /// <summary>Destroys the object it is given.</summary>
+        public static void Destroy(Object obj)
+        {
+            if (obj != null) Object.Destroy(obj);
+        }
+    }
+}
+
+/// <summary>The pause menu of the menu UI: MenuOff turns it off.</summary>
+public class PauseMenu : UnityEngine.MonoBehaviour
+{
+    public void MenuOff()
+    {
+        gameObject.SetActive(false);
+    }
+}
