@@ -50,7 +50,6 @@ public class AttackModeSoldier : BaseState
 			{
 				sfxMng.PlaySound(soldierRef.onAttackSound, soldierRef.attackVolume);
 			}
-			timerAttack += Time.deltaTime;
 		}
 	}
 

@@ -119,9 +119,7 @@ public class BuildingLight : MonoBehaviour
         // after 15 it is half the max.
         float normalizedTime = remainingTimeSeconds / switchOffTime;
         normalizedTime = Mathf.Clamp(normalizedTime, 0f, 1f);
-        // The interpolation is fixed to Linear here, so the interpolationType field has no effect
-        // on the fade.
-        normalizedTime = CustomInterpolation.Interpolate(normalizedTime, InterpolationFunction.Linear);
+        normalizedTime = CustomInterpolation.Interpolate(normalizedTime, interpolationType);
         light.intensity = Mathf.Lerp(0f, maxLightIntensity, normalizedTime);
         if (currTimer >= switchOffTime)
         {
@@ -136,7 +134,7 @@ public class BuildingLight : MonoBehaviour
         // Same ratio as switching off, but lerped from max to 0, so intensity rises from 0 to max.
         float normalizedTime = remainingTimeSeconds / switchOnTime;
         normalizedTime = Mathf.Clamp(normalizedTime, 0f, 1f);
-        normalizedTime = CustomInterpolation.Interpolate(normalizedTime, InterpolationFunction.Linear);
+        normalizedTime = CustomInterpolation.Interpolate(normalizedTime, interpolationType);
         light.intensity = Mathf.Lerp(maxLightIntensity, 0f, normalizedTime);
         if (currTimer >= switchOnTime)
         {

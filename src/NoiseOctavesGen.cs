@@ -103,6 +103,8 @@ public class NoiseOctavesGen : MonoBehaviour
 
     private void CreateOctaves()
     {
+        // Each refresh starts again from the base frequency.
+        var startFrequency = baseFrequency;
         currOctave = 0;
         while (currOctave < numOctaves)
         {
@@ -112,6 +114,7 @@ public class NoiseOctavesGen : MonoBehaviour
             baseFrequency *= freqPerOctaveMult;
             currOctave++;
         }
+        baseFrequency = startFrequency;
     }
 
     private void ComposeAndSaveFbm()
