@@ -116,7 +116,7 @@ namespace Host
         {
             GameObject house = EngineLoop.MakePrefab(new GameObject("WoodHouse"));
             WoodHouse build = Box<WoodHouse>(house, new Vector3(3f, 3f, 3f), new Vector3(0f, 1.5f, 0f), "Clickable");
-            build.maxHp = 200f;
+            build.maxHp = 100f;
             build.firstConstructionPrefab = new Mesh { name = "WoodHouse-first" };
             build.secondConstructionPrefab = new Mesh { name = "WoodHouse-second" };
             build.finishedConstructionPrefab = new Mesh { name = "WoodHouse-finished" };
@@ -327,6 +327,7 @@ namespace Host
             GameObject launcher = Make("Launcher", null, new Vector3(6f, 0f, -4f));
             CatapultShoot shoot = launcher.AddComponent<CatapultShoot>();
             shoot.bullet = Stone();
+            shoot.bullet.layer = Layer("Ignore Raycast");
             shoot.throwPosition = Make("ThrowPosition", launcher.transform, new Vector3(0f, 2f, 0f)).transform;
 
             PlaceTargetWithMouse target = Make("Target", null, new Vector3(0f, 1.5f, 4f)).AddComponent<PlaceTargetWithMouse>();
