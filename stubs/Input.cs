@@ -59,7 +59,6 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) { return keysThisFrame.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return keysThisFrame.Contains(key) && !lastKeys.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return !keysThisFrame.Contains(key) && lastKeys.Contains(key); }
         public static bool GetMouseButton(int button) { return buttonsThisFrame[button]; }
         public static bool GetMouseButtonDown(int button) { return buttonsThisFrame[button] && !lastButtons[button]; }
         public static bool GetMouseButtonUp(int button) { return !buttonsThisFrame[button] && lastButtons[button]; }
@@ -88,7 +87,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }
         public static void LogException(Exception exception) { Console.WriteLine(exception.GetType().Name + ": " + exception.Message + " " + FirstFrame(exception)); }
 
