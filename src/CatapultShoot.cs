@@ -18,8 +18,9 @@ public class CatapultShoot : MonoBehaviour
 
 	void Start () 
 	{
-		// The marker keeps its collider here, unlike in Catapult.
+		// As in Catapult, the marker's collider is off, so it never lands and destroys itself.
 		pointTo = Instantiate(bullet, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+		pointTo.GetComponent<SphereCollider>().enabled = false;
 	}
 	
 	void Update ()

@@ -45,7 +45,7 @@ namespace UnityEngine
         public static void Load(string sceneName, Action build)
         {
             foreach (GameObject go in scene.ToArray())
-                if (!go.transform.root.gameObject.persistent && go.transform.parent is null) DestroyNow(go);
+                if (!go.destroyed && !go.transform.root.gameObject.persistent && go.transform.parent is null) DestroyNow(go);
             loading = true;
             try { build(); }
             finally { loading = false; }
@@ -65,7 +65,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (GameObject go in scene.ToArray())
-                if (go.transform.parent is null) DestroyNow(go);
+                if (!go.destroyed && go.transform.parent is null) DestroyNow(go);
             scene.Clear();
             pendingDestroys.Clear();
             pendingAwakes.Clear();

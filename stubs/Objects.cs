@@ -82,7 +82,12 @@ namespace UnityEngine
 
         public int layer;
         public string tag = "Untagged";
-        public Transform transform { get; internal set; }
+        Transform ownTransform;
+        public Transform transform
+        {
+            get { if (destroyed) throw new MissingReferenceException("The object of type 'GameObject' has been destroyed but you are still trying to access it."); return ownTransform; }
+            internal set { ownTransform = value; }
+        }
 
         public GameObject() : this("New Game Object") { }
 
@@ -197,6 +202,8 @@ namespace UnityEngine
             if (!received) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
     }
+
+    public class MissingReferenceException : Exception { public MissingReferenceException(string message) : base(message) { } }
 
     public class Component : Object
     {

@@ -68,13 +68,13 @@ namespace UnityEngine
         /// <summary>The radius of the sphere that stands for this collider when two colliders are tested.</summary>
         internal abstract float Reach { get; }
 
-        internal bool Overlaps(Collider other)
+        internal bool Overlaps(Collider other, float skin = 0f)
         {
             if (this is SphereCollider)
-                return (other.ClosestPoint(WorldCenter) - WorldCenter).magnitude <= Reach;
+                return (other.ClosestPoint(WorldCenter) - WorldCenter).magnitude <= Reach + skin;
             if (other is SphereCollider)
-                return other.Overlaps(this);
-            return (other.ClosestPoint(WorldCenter) - WorldCenter).magnitude <= Reach;
+                return other.Overlaps(this, skin);
+            return (other.ClosestPoint(WorldCenter) - WorldCenter).magnitude <= Reach + skin;
         }
 
         internal bool Live { get { return !destroyed && enabled && gameObject.inScene && gameObject.activeInHierarchy; } }
@@ -257,7 +257,13 @@ namespace UnityEngine
                     if (!mine.Live) continue;
                     foreach (Collider other in colliders)
                     {
-                        if (other.transform.root == go.transform.root || !mine.Overlaps(other)) continue;
+                        if (other.transform.root == go.transform.root) continue;
+                        if (!mine.Overlaps(other))
+                        {
+                            // A body resting on a collider stays in touch with it: no new OnCollisionEnter.
+                            if (contacts.Contains((mine, other)) && mine.Overlaps(other, 0.3f)) now.Add((mine, other));
+                            continue;
+                        }
                         now.Add((mine, other));
                         if (mine.isTrigger || other.isTrigger) continue;
                         rb.transform.position = from;
