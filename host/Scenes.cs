@@ -65,11 +65,12 @@ namespace Host
 
         static AudioClip Clip(string name) { return new AudioClip { name = name }; }
 
-        static void Ground(float size)
+        static Terrain Ground(float size)
         {
             GameObject ground = Make("Ground", null, Vector3.zero);
             Terrain terrain = Box<Terrain>(ground, new Vector3(size, 1f, size), new Vector3(0f, -0.5f, 0f), "Terrain");
             terrain.terrainData = new TerrainData { heightmapResolution = 65, size = new Vector3(size, 10f, size) };
+            return terrain;
         }
 
         static Healthbar HealthbarChild(GameObject unit)
@@ -138,13 +139,14 @@ namespace Host
             light.interpolationType = InterpolationFunction.Cubic;
         }
 
-        static GameObject Ghost(GameObject realBuild)
+        static GameObject Ghost(GameObject realBuild, Terrain terrain)
         {
             GameObject ghost = EngineLoop.MakePrefab(new GameObject("WoodHouseGhost"));
             ghost.AddComponent<MeshFilter>();
             ghost.AddComponent<MeshRenderer>().sharedMaterial = NewMaterial("Standard", new Color(1f, 1f, 1f, 0.5f));
             PlaceableBuild placeable = ghost.AddComponent<PlaceableBuild>();
             placeable.realBuildPrefab = realBuild;
+            placeable.terrain = terrain;
             placeable.maxGreatestDiffAllowed = 0.5f;
             placeable.placementHeights = new Transform[4];
             for (int i = 0; i < 4; i++)
@@ -204,7 +206,7 @@ namespace Host
 
         public static void BuildGame()
         {
-            Ground(200f);
+            Terrain terrain = Ground(200f);
             GameObject rock = Make("Rock", null, new Vector3(14f, 0f, 12f));
             Box(rock, new Vector3(4f, 2f, 4f), new Vector3(0f, 1f, 0f), "Terrain");
 
@@ -250,7 +252,7 @@ namespace Host
             GameObject playerObject = Make("Player", null, Vector3.zero);
             Player player = playerObject.AddComponent<Player>();
             player.playerCamParentTransform = rig.transform;
-            player.placeableBuildTest = Ghost(house);
+            player.placeableBuildTest = Ghost(house, terrain);
             player.villagerPrefab = villagerPrefab.gameObject;
             player.soldierPrefab = soldierPrefab.gameObject;
             player.knigthPrefab = knightPrefab.gameObject;
