@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine.SceneManagement;
 
@@ -129,14 +130,7 @@ namespace UnityEngine
                     if (c is MonoBehaviour mb && mb.enabled) res.Add(mb);
             }
             // A stable sort by the execution order setting.
-            List<MonoBehaviour> sorted = new List<MonoBehaviour>(res.Count);
-            for (int i = 0; i < res.Count; i++) sorted.Add(res[i]);
-            sorted.Sort((a, b) =>
-            {
-                int c = Order(a).CompareTo(Order(b));
-                return c != 0 ? c : res.IndexOf(a).CompareTo(res.IndexOf(b));
-            });
-            return sorted;
+            return res.OrderBy(Order).ToList();
         }
 
         static int Order(MonoBehaviour mb)
