@@ -173,7 +173,7 @@ namespace UnityEngine
         {
             if (c is not MonoBehaviour mb || !c.gameObject.inScene) return;
             if (loading) pendingAwakes.Add(mb);
-            else if (c.gameObject.activeInHierarchy) Wake(mb);
+            else Wake(mb);
         }
 
         static void Wake(MonoBehaviour mb)
@@ -191,12 +191,7 @@ namespace UnityEngine
         internal static void WakeTree(GameObject go)
         {
             if (!go.inScene) return;
-            foreach (Component c in go.components.ToArray())
-                if (c is MonoBehaviour mb)
-                {
-                    if (loading) pendingAwakes.Add(mb);
-                    else Wake(mb);
-                }
+            foreach (Component c in go.components.ToArray()) Woken(c);
             foreach (Transform child in go.transform.children.ToArray())
                 if (child.gameObject.activeSelf) WakeTree(child.gameObject);
         }
