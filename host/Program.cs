@@ -53,6 +53,8 @@ namespace Host
         {
             string[] a = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (a.Length == 0) return;
+            // As in the engine, a scene just opened runs its first frame before any command reaches it.
+            if (Scenes.OpenedAt == Time.frameCount) Frames(1);
             try
             {
                 switch (a[0] + "/" + (a.Length - 1))
@@ -105,17 +107,19 @@ namespace Host
             Frames(1);
         }
 
-        /// <summary>The scene's UI buttons and what they are wired to.</summary>
+        /// <summary>The scene's UI buttons and what they are wired to; one the open scene lacks is a wrong line.</summary>
         static void Button(string name)
         {
             Player player = UnityEngine.Object.FindObjectOfType<Player>();
+            CameraSwitch cameras = UnityEngine.Object.FindObjectOfType<CameraSwitch>();
+            SceneAndURLLoader loader = UnityEngine.Object.FindObjectOfType<SceneAndURLLoader>();
             switch (name)
             {
-                case "build": player.CreatePlaceableBuild(player.placeableBuildTest); break;
-                case "shoot": player.CatapultShootMode(); break;
-                case "nextcamera": UnityEngine.Object.FindObjectOfType<CameraSwitch>().NextCamera(); break;
-                case "scene": UnityEngine.Object.FindObjectOfType<SceneAndURLLoader>().SceneLoad("Samples"); break;
-                case "url": UnityEngine.Object.FindObjectOfType<SceneAndURLLoader>().LoadURL("https://example.org/rts"); break;
+                case "build" when player != null: player.CreatePlaceableBuild(player.placeableBuildTest); break;
+                case "shoot" when player != null: player.CatapultShootMode(); break;
+                case "nextcamera" when cameras != null: cameras.NextCamera(); break;
+                case "scene" when loader != null: loader.SceneLoad("Samples"); break;
+                case "url" when loader != null: loader.LoadURL("https://example.org/rts"); break;
                 default: throw new ArgumentException(name);
             }
         }

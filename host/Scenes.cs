@@ -16,6 +16,9 @@ namespace Host
     {
         public static readonly List<string> DayEvents = new List<string>();
 
+        /// <summary>The frame count at which the open scene was built.</summary>
+        public static int OpenedAt { get; private set; }
+
         /// <summary>The project's settings and scene list; resets the engine.</summary>
         public static void Setup()
         {
@@ -33,8 +36,8 @@ namespace Host
             string data = Path.Combine(Path.GetTempPath(), "rts-host-assets");
             Directory.CreateDirectory(Path.Combine(data, "Art", "Textures", "Clouds"));
             Application.dataPath = data;
-            SceneManager.AddScene("Game", BuildGame);
-            SceneManager.AddScene("Samples", BuildSamples);
+            SceneManager.AddScene("Game", () => { OpenedAt = Time.frameCount; BuildGame(); });
+            SceneManager.AddScene("Samples", () => { OpenedAt = Time.frameCount; BuildSamples(); });
         }
 
         static int Layer(string name) { return LayerMask.NameToLayer(name); }

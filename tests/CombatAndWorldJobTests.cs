@@ -243,6 +243,9 @@ namespace Tests
             Assert.Null(Find<Player>());
             Assert.NotNull(Find<ExampleWheelController>());
             Assert.Contains(music, UnityEngine.Object.FindObjectsOfType<MusicManager>());
+            // Issue 8: a button the open scene lacks is a wrong line, and the next command still runs.
+            Assert.StartsWith("usage:", Run("button build"));
+            Assert.Contains("radius 25.0", Run("print"));
         }
     }
 }

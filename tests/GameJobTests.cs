@@ -48,6 +48,8 @@ namespace Tests
             Assert.All(player.units, u => Assert.False(u.Selected));
             Assert.All(ui.clickableInterfaces, p => Assert.False(p.activeSelf));
             Assert.Matches(@"selection \[\] panel \w+ icons 0", Run("print"));
+            // Issue 8: a print right after the scene opens shows it.
+            Assert.Matches(@"selection \[\] panel \w+ icons 0", Run("load Game", "print"));
         }
 
         [Fact]
