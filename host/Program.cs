@@ -208,6 +208,7 @@ namespace Host
                 sb.AppendLine("stone pos " + V(s.transform.position));
             PlaceTargetWithMouse target = UnityEngine.Object.FindObjectOfType<PlaceTargetWithMouse>();
             if (target != null) sb.AppendLine("target pos " + V(target.transform.position));
+            if (target != null) sb.AppendLine("follower pos " + V(target.setTargetOn.transform.position));
             string clouds = Path.Combine(Application.dataPath, "Art", "Textures", "Clouds");
             foreach (string file in Directory.GetFiles(clouds, "*.png"))
                 sb.AppendLine(string.Format("cloud file {0} {1} bytes", Path.GetFileName(file), new FileInfo(file).Length));

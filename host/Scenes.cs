@@ -337,6 +337,8 @@ namespace Host
 
             PlaceTargetWithMouse target = Make("Target", null, new Vector3(0f, 1.5f, 4f)).AddComponent<PlaceTargetWithMouse>();
             target.setTargetOn = Make("Follower", null, new Vector3(0f, 0f, 6f));
+            target.setTargetOn.AddComponent<NavMeshAgent>();
+            target.setTargetOn.AddComponent<TargetFollower>();
         }
     }
 }

@@ -1,6 +1,6 @@
 // Small working replacements of outside code that can't be had here (an outline effect, the
-// post-processing utilities and a sample pause menu), written from how this project's scripts call
-// them; not that code.
+// post-processing utilities, a sample pause menu and the place-target sample's character), written
+// from how this project's scripts call them; not that code.
 
 namespace cakeslice
 {
@@ -26,5 +26,14 @@ public class PauseMenu : UnityEngine.MonoBehaviour
     public void MenuOff()
     {
         gameObject.SetActive(false);
+    }
+}
+
+/// <summary>The character that the place-target sample moves: SetTarget sends its agent to the target.</summary>
+public class TargetFollower : UnityEngine.MonoBehaviour
+{
+    public void SetTarget(UnityEngine.Transform target)
+    {
+        GetComponent<UnityEngine.AI.NavMeshAgent>().destination = target.position;
     }
 }

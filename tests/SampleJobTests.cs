@@ -132,26 +132,19 @@ namespace Tests
             Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<CatapultStone>().Except(before).Count());
         }
 
-        class TargetSpy : MonoBehaviour
-        {
-            public Transform target;
-            void SetTarget(Transform t) { target = t; }
-        }
-
         [Fact]
         public void PlaceTarget()
         {
             Open("Samples");
             PlaceTargetWithMouse target = Find<PlaceTargetWithMouse>();
-            TargetSpy spy = target.setTargetOn.AddComponent<TargetSpy>();
-            Run("click " + At(new Vector3(-3f, 0f, 8f)));
+            Assert.DoesNotContain("Error", Run("click " + At(new Vector3(-3f, 0f, 8f))));
             Assert.True(Vector3.Distance(new Vector3(-3f, 1.5f, 8f), target.transform.position) < 0.1f);
-            Assert.Same(target.transform, spy.target);
-            // A click on the sky hits nothing: the target stays.
-            spy.target = null;
-            Run("click 640 715");
+            Run("wait 120");
+            Assert.True(Vector3.Distance(new Vector3(-3f, 0f, 8f), target.setTargetOn.transform.position) < 0.1f);
+            // A click on the sky hits nothing: the target and its follower stay.
+            Run("click 640 715", "wait 60");
             Assert.True(Vector3.Distance(new Vector3(-3f, 1.5f, 8f), target.transform.position) < 0.1f);
-            Assert.Null(spy.target);
+            Assert.True(Vector3.Distance(new Vector3(-3f, 0f, 8f), target.setTargetOn.transform.position) < 0.1f);
         }
 
         [Fact]
