@@ -66,7 +66,8 @@ public class AttackModeVillager : BaseState
 			villagerRef.PlayerOrderReceived = false;
 			return (int)StateIdentifiers.VillagerStates.RUN_VILLAGER;
 		}
-
+		if (villagerRef.Enemy == null)
+			return TypeIdentifier;
 
 		// Set on the previous check, so the chase starts one check after the enemy left reach.
 		if (run)
@@ -77,8 +78,6 @@ public class AttackModeVillager : BaseState
 			return (int)StateIdentifiers.VillagerStates.RUN_VILLAGER;
 		}
 
-        // Enemy is read with no null check; this state assumes a live target for its whole
-        // duration.
         if(Vector3.Distance(villagerRef.transform.position, villagerRef.Enemy.transform.position) > villagerRef.Enemy.NavMeshObstacle.radius + .75f)
         {
             villagerRef.NavMeshObstacle.enabled = false;

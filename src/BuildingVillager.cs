@@ -14,10 +14,7 @@ public class BuildingVillager : BaseState
 
 
 
-	/// <summary>
-	/// Reports the attack identifier rather than one of its own.
-	/// </summary>
-	public override int TypeIdentifier { get { return (int)StateIdentifiers.VillagerStates.ATTACK_MODE_VILLAGER; } }
+	public override int TypeIdentifier { get { return VillagerStateMachine.BUILDING_VILLAGER_STATE; } }
 
 
 	public override void EnterState()

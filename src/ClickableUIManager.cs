@@ -21,7 +21,7 @@ public class ClickableUIManager : MonoBehaviour
 
     //For showing only
     private GameObject currShownUI;
-    private ClickableTypes currShownClickable;
+    private ClickableTypes currShownClickable = ClickableTypes.Invalid;
 
     //Change this values depending only on the size of the surface.
     private int maxSelectedUnits;
@@ -147,7 +147,7 @@ public class ClickableUIManager : MonoBehaviour
 
     /// <summary>
     /// Takes a random clip from the first selected unit whose exact type matches; returns null when
-    /// none match. A unit with no quotes throws because Range(0, 0) yields 0.
+    /// none match, or when the unit has no quotes.
     /// </summary>
     private AudioClip GetOnClickUnitQuote(Type unitType, List<Clickable> selectedUnits)
     {
@@ -159,7 +159,7 @@ public class ClickableUIManager : MonoBehaviour
                 BaseUnit baseUnit = selectedUnits[i] as BaseUnit;
 
                 int rand = UnityEngine.Random.Range(0, baseUnit.onSelectedQuotes.Length);
-                res = baseUnit.onSelectedQuotes[rand];
+                res = rand < baseUnit.onSelectedQuotes.Length ? baseUnit.onSelectedQuotes[rand] : null;
                 // Pushing the index past the count ends the loop after the first match.
                 i = selectedUnits.Count + 1;
             }
@@ -177,7 +177,7 @@ public class ClickableUIManager : MonoBehaviour
                 BaseUnit baseUnit = selectedUnits[i] as BaseUnit;
 
                 int rand = UnityEngine.Random.Range(0, baseUnit.onOrderQuotes.Length);
-                res = baseUnit.onOrderQuotes[rand];
+                res = rand < baseUnit.onOrderQuotes.Length ? baseUnit.onOrderQuotes[rand] : null;
                 i = selectedUnits.Count + 1;
             }
         }

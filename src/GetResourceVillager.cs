@@ -123,7 +123,7 @@ public class GetResourceVillager : BaseState
             //First of all we break the loop of the current resource, because we are about to take a look
             //for a new resource from the town halls
 
-            if (villagerRef.playerRef.townHalls != null)
+            if (villagerRef.playerRef.townHalls != null && villagerRef.playerRef.townHalls.Length > 0)
             {
                 villagerRef.townHall = GetClosestTownHall(villagerRef.playerRef.townHalls);
             }

@@ -122,7 +122,7 @@ public class GuardModeKnight : BaseState
 				checkEnemyOrGoBack();
 			}
 			// A dead foe also triggers a new search or a return to the guard spot.
-			if (knightRef.Enemy.Dead)
+			if (knightRef.Enemy != null && knightRef.Enemy.Dead)
 			{
 				checkEnemyOrGoBack();
 			}

@@ -146,7 +146,7 @@ public class GuardModeSoldier : BaseState
 
             }
             //If the enemy that you had is dead, look for another one or go back
-            if (soldierRef.Enemy.Dead)
+            if (soldierRef.Enemy != null && soldierRef.Enemy.Dead)
             {
                 checkEnemyOrGoBack();
             }

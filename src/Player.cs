@@ -272,14 +272,13 @@ public class Player : MonoBehaviour
         if (currState == PlayerStates.DraggingBuild || Wood < 100 || Gold < 20)
             return;
 
-        currState = PlayerStates.DraggingBuild;
-
         Ray ray = UnityEngine.Camera.main.ScreenPointToRay(UnityEngine.Input.mousePosition);
         RaycastHit hit;
-        // The state switches to DraggingBuild even when the ray misses the terrain and nothing is
+        // The state switches to DraggingBuild only when the ray hits the terrain and a ghost is
         // spawned.
         if (Physics.Raycast(ray, out hit, RaycastPrefs.MaxRayDistToTerrain, RaycastPrefs.TerrainLayerMask))
         {
+            currState = PlayerStates.DraggingBuild;
             Vector3 pos = hit.point;
             GameObject obj = GameObject.Instantiate(placeableBuildTest, pos, Quaternion.identity);
         }

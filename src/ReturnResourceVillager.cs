@@ -112,7 +112,7 @@ public class ReturnResourceVillager : BaseState
         }
         else
         {
-            if(villagerRef.playerRef.townHalls != null)
+            if(villagerRef.playerRef.townHalls != null && villagerRef.playerRef.townHalls.Length > 0)
             {
                 villagerRef.townHall = GetClosestTownHall(villagerRef.playerRef.townHalls);
                 villagerRef.NavMeshAgent.destination = villagerRef.townHall.position;

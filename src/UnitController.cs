@@ -367,9 +367,9 @@ public class UnitController : MonoBehaviour
                 objectClickedForAction = hit.collider.gameObject;
 
                 BaseBuild b = hit.collider.GetComponent<BaseBuild>();
-                // The loop below assumes a villager is among the selected units whenever the UI
-                // shows a villager.
-                if (b != null && IsTheVillagerTheMainSelectedUnit())
+                // Only an unfinished building is built; the UI may still show a villager that is no
+                // longer among the selected units.
+                if (b != null && !b.HasEndedConstruction() && IsTheVillagerTheMainSelectedUnit())
                 {
                     Villager v = null;
                     for (int i = 0; i < SelectedElements.Count; i++)
@@ -379,13 +379,16 @@ public class UnitController : MonoBehaviour
                             break;
                     }
 
-                    v.OnTheWayToBuild = true;
-                    v.NewDestination = b.transform.position;
-                    v.BuildPos = b.transform.position;
-                    v.Moving = true;
-                    v.NavMeshObstacle.enabled = false;
-                    v.BuildBeingBuilt = b;
-                    v.NextBuildPrefab = null;
+                    if (v != null)
+                    {
+                        v.OnTheWayToBuild = true;
+                        v.NewDestination = b.transform.position;
+                        v.BuildPos = b.transform.position;
+                        v.Moving = true;
+                        v.NavMeshObstacle.enabled = false;
+                        v.BuildBeingBuilt = b;
+                        v.NextBuildPrefab = null;
+                    }
                     return;
                 }
 
@@ -426,15 +429,15 @@ public class UnitController : MonoBehaviour
         {
             for (int i = 0; i < selectedElements.Count; i++)
             {
-                // A direct cast: a selected non-unit, such as a building, throws here.
-                BaseUnit b = (BaseUnit)selectedElements[i];
+                // A selected non-unit, such as a building, takes no order.
+                BaseUnit b = selectedElements[i] as BaseUnit;
                 if (b != null)
                 {
                     b.NavMeshObstacle.enabled = false;
                     b.Moving = true;
                 }
 
-                if (b.GetComponent<Villager>() != null)
+                if (b != null && b.GetComponent<Villager>() != null)
                 {
                     ClickableUIManager uiMgr = ObjRegistry.GetObj<ClickableUIManager>();
                     uiMgr.PlayCurrShownClickableOnOrderClip(selectedElements);
@@ -491,13 +494,16 @@ public class UnitController : MonoBehaviour
                         break;
                 }
 
-                v.OnTheWayToBuild = true;
-                v.NewDestination = b2.transform.position;
-                v.BuildPos = b2.transform.position;
-                v.Moving = true;
-                v.NavMeshObstacle.enabled = false;
-                v.BuildBeingBuilt = b2;
-                v.NextBuildPrefab = null;
+                if (v != null)
+                {
+                    v.OnTheWayToBuild = true;
+                    v.NewDestination = b2.transform.position;
+                    v.BuildPos = b2.transform.position;
+                    v.Moving = true;
+                    v.NavMeshObstacle.enabled = false;
+                    v.BuildBeingBuilt = b2;
+                    v.NextBuildPrefab = null;
+                }
             }
 
             // Only a town hall changes where the selected villagers deliver their loads.
@@ -506,14 +512,14 @@ public class UnitController : MonoBehaviour
 
             for (int i = 0; i < selectedElements.Count; i++)
             {
-                BaseUnit b = (BaseUnit)selectedElements[i];
+                BaseUnit b = selectedElements[i] as BaseUnit;
                 if (b != null)
                 {
                     b.NavMeshObstacle.enabled = false;
                     b.Moving = true;
                 }
 
-                if (b.GetComponent<Villager>() != null)
+                if (b != null && b.GetComponent<Villager>() != null)
                 {
                     b.GetComponent<Villager>().townHall = hit.transform;
                 }

@@ -73,6 +73,21 @@ namespace Tests
             Assert.True(Near(new Vector3(4f, 0f, 2f), knight.transform.position));
         }
 
+        /// <summary>Issue 13: guards whose creep strays beyond their reach, with no other near their posts, let it go.</summary>
+        [Fact]
+        public void GuardsLetACreepThatStraysGo()
+        {
+            Open();
+            Soldier soldier = Find<Soldier>();
+            Knight knight = Find<Knight>();
+            Creep creep = NightCreep();
+            Until(() => soldier.Enemy == creep && knight.Enemy == creep);
+            creep.transform.position = new Vector3(0f, 0f, 40f);
+            Assert.DoesNotContain("Exception", Run("wait 2"));
+            Assert.Null(soldier.Enemy);
+            Assert.Null(knight.Enemy);
+        }
+
         /// <summary>Issue 5: a soldier that spots a creep on the first frame it runs goes through RunSoldier to
         /// AttackModeSoldier, whose timer once ran twice a frame (hits 0.55 s apart).</summary>
         [Fact]

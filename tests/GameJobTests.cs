@@ -164,6 +164,10 @@ namespace Tests
             Assert.Equal(1050, player.Gold);
             Assert.True(v.mining);
             Assert.Equal(0, v.gold);
+            // Issue 13: a selected town hall takes no order on a resource or a building, and nothing is logged.
+            string log = Run("click " + On(Find<TownHall>()), "rclick " + On(Find<GoldMine>()), "rclick " + On(Find<TownHall>()));
+            Assert.Equal(new Clickable[] { Find<TownHall>() }, player.UnitController.SelectedElements);
+            Assert.DoesNotContain("Exception", log);
         }
 
         [Fact]
@@ -178,6 +182,10 @@ namespace Tests
             Assert.False(house.BeingBuilt);
             Run("wait 60");
             Assert.Equal(hp, Hp(house));
+            // Issue 13: a right click on it with no villager selected (a villager just deleted, then a soldier) logs nothing.
+            string log = Run("click " + On(Unit<Villager>(1)), "key Delete", "rclick " + On(house), "click " + On(Unit<Soldier>()), "rclick " + On(house), "rclick " + At(4f, -8f));
+            Assert.DoesNotContain("Exception", log);
+            Run("wait 40", "click " + On(v));
             Run("rclick " + On(house), "wait 180");
             Assert.True(house.BeingBuilt);
             Assert.Same(house, v.BuildBeingBuilt);
@@ -198,6 +206,12 @@ namespace Tests
             Assert.Equal(2030, player.Wood);
             Assert.Equal(0, v.wood);
             Assert.InRange(Vector3.Distance(v.transform.position, Find<TownHall>().transform.position), 0f, 3f);
+            // Issue 13: a villager first in the selection delivers there too.
+            Villager first = Unit<Villager>();
+            first.gold = 20;
+            Run("wait 40", "click " + On(first), "rclick " + On(Find<TownHall>()), "wait 300");
+            Assert.Equal(970, player.Gold);
+            Assert.Equal(0, first.gold);
         }
 
         [Fact]
@@ -225,6 +239,9 @@ namespace Tests
             Assert.False(house.BeingBuilt);
             Assert.Null(v.BuildBeingBuilt);
             Assert.Equal(0f, v.NavMeshAgent.velocity.magnitude);
+            // Issue 13: a request whose ray misses the ground spawns nothing and leaves the next one free.
+            Run("mouse 640 2000", "button build", "mouse 640 360", "button build");
+            Assert.Single(Object.FindObjectsOfType<PlaceableBuild>());
         }
     }
 }

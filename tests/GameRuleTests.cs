@@ -77,6 +77,19 @@ namespace Tests
             Assert.False(v2.choping);
         }
 
+        /// <summary>Issue 13: with no town hall to take the load, a full villager stops and keeps it.</summary>
+        [Fact]
+        public void FullVillagerWithNoTownHallStops()
+        {
+            OpenGame();
+            player.townHalls = new Transform[0];
+            Villager v = Unit<Villager>();
+            string log = Run("click " + On(v), "rclick " + On(Find<GoldMine>()), "wait 900");
+            Assert.DoesNotContain("Exception", log);
+            Assert.Equal(50, v.gold);
+            Assert.Equal(0f, v.NavMeshAgent.velocity.magnitude);
+        }
+
         [Fact]
         public void ResourcesThatRunOutAreRemoved()
         {
