@@ -12,7 +12,7 @@ public class AttackModeKnight : BaseState
 
 	private SoundFXManager sfxMng;
 
-	public override int TypeIdentifier => 4;
+	public override int TypeIdentifier => (int)KnightStates.AttackMode;
 
 	public AttackModeKnight(BaseStateMachine stateMachine, Knight newKni)
 		: base(stateMachine)
@@ -64,19 +64,19 @@ public class AttackModeKnight : BaseState
 
 	/// <summary>
 	/// Chasing takes two calls. The first frees the obstacle once the foe is beyond its radius plus
-	/// 0.75. The next sets the destination and switches to run (1).
+	/// 0.75. The next sets the destination and switches to run.
 	/// </summary>
 	public override int MustChangeState()
 	{
 		if (knightRef.Dead)
 		{
-			return 2;
+			return (int)KnightStates.Dead;
 		}
 		// A player order overrides the fight and is cleared here so it is acted on only once.
 		if (knightRef.PlayerOrderReceived)
 		{
 			knightRef.PlayerOrderReceived = false;
-			return 1;
+			return (int)KnightStates.Run;
 		}
 		if ((bool)knightRef.Enemy)
 		{
@@ -85,7 +85,7 @@ public class AttackModeKnight : BaseState
 				knightRef.Moving = true;
 				knightRef.NewDestination = knightRef.Enemy.transform.position;
 				run = false;
-				return 1;
+				return (int)KnightStates.Run;
 			}
 			if (Vector3.Distance(knightRef.transform.position, knightRef.Enemy.transform.position) > knightRef.Enemy.NavMeshObstacle.radius + 0.75f)
 			{

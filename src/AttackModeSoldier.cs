@@ -12,7 +12,7 @@ public class AttackModeSoldier : BaseState
 
 	private SoundFXManager sfxMng;
 
-	public override int TypeIdentifier => 4;
+	public override int TypeIdentifier => (int)StateIdentifiers.SoldierStates.ATTACK_MODE_SOLDIER;
 
 	public AttackModeSoldier(BaseStateMachine stateMachine, Soldier newKni)
 		: base(stateMachine)
@@ -61,19 +61,19 @@ public class AttackModeSoldier : BaseState
 
 	/// <summary>
 	/// Chasing takes two calls. The first frees the obstacle once the foe is beyond its radius plus
-	/// 0.75. The next sets the destination and switches to run (1).
+	/// 0.75. The next sets the destination and switches to run.
 	/// </summary>
 	public override int MustChangeState()
 	{
 		if (soldierRef.Dead)
 		{
-			return 2;
+			return (int)StateIdentifiers.SoldierStates.DYING_SOLDIER;
 		}
 		// A player order overrides the fight and is cleared so it is acted on only once.
 		if (soldierRef.PlayerOrderReceived)
 		{
 			soldierRef.PlayerOrderReceived = false;
-			return 1;
+			return (int)StateIdentifiers.SoldierStates.RUN_SOLDIER;
 		}
 		if ((bool)soldierRef.Enemy)
 		{
@@ -82,7 +82,7 @@ public class AttackModeSoldier : BaseState
 				soldierRef.Moving = true;
 				soldierRef.NewDestination = soldierRef.Enemy.transform.position;
 				run = false;
-				return 1;
+				return (int)StateIdentifiers.SoldierStates.RUN_SOLDIER;
 			}
 			if (Vector3.Distance(soldierRef.transform.position, soldierRef.Enemy.transform.position) > soldierRef.Enemy.NavMeshObstacle.radius + 0.75f)
 			{

@@ -7,12 +7,12 @@ public class CatapultStateMachine : BaseStateMachine
 
     public override int InitialState
     {
-        get { return 0; }
+        get { return (int)CatapultStateEnum.IdleCatapult; }
     }
 
     public override int NumStates
     {
-        get { return 5; }
+        get { return (int)CatapultStateEnum.Count; }
     }
 
     public CatapultStateMachine(Catapult newCat)
@@ -26,10 +26,10 @@ public class CatapultStateMachine : BaseStateMachine
     /// </summary>
     protected override void FillCustomStates()
     {
-        states[0] = new IdleCatapult(this, catapultRef);
-        states[1] = new RunCatapult(this, catapultRef);
-        states[2] = new DyingCatapult(this, catapultRef);
-        states[3] = new DestroyCatapult(this, catapultRef);
-        states[4] = new ShootModeCatapult(this, catapultRef);
+        states[(int)CatapultStateEnum.IdleCatapult] = new IdleCatapult(this, catapultRef);
+        states[(int)CatapultStateEnum.RunCatapult] = new RunCatapult(this, catapultRef);
+        states[(int)CatapultStateEnum.DyingCatapult] = new DyingCatapult(this, catapultRef);
+        states[(int)CatapultStateEnum.DestroyCatapult] = new DestroyCatapult(this, catapultRef);
+        states[(int)CatapultStateEnum.ShootModeCatapult] = new ShootModeCatapult(this, catapultRef);
     }
 }

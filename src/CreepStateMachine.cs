@@ -2,9 +2,9 @@ public class CreepStateMachine : BaseStateMachine
 {
 	private Creep creepRef;
 
-	public override int InitialState => 0;
+	public override int InitialState => (int)CreepStates.Day;
 
-	public override int NumStates => 5;
+	public override int NumStates => (int)CreepStates.Count;
 
 	public CreepStateMachine(Creep newCreep)
 	{
@@ -17,10 +17,10 @@ public class CreepStateMachine : BaseStateMachine
 	/// </summary>
 	protected override void FillCustomStates()
 	{
-		states[0] = new DayCreep(this, creepRef);
-		states[1] = new NightCreep(this, creepRef);
-		states[2] = new DyingCreep(this, creepRef);
-		states[3] = new DestroyCreep(this, creepRef);
-		states[4] = new GuardModeCreep(this, creepRef);
+		states[(int)CreepStates.Day] = new DayCreep(this, creepRef);
+		states[(int)CreepStates.Night] = new NightCreep(this, creepRef);
+		states[(int)CreepStates.Dead] = new DyingCreep(this, creepRef);
+		states[(int)CreepStates.Destroy] = new DestroyCreep(this, creepRef);
+		states[(int)CreepStates.GuardMode] = new GuardModeCreep(this, creepRef);
 	}
 }

@@ -10,7 +10,7 @@ public class DayCreep : BaseState
 
 	private float timerAttack;
 
-	public override int TypeIdentifier => 0;
+	public override int TypeIdentifier => (int)CreepStates.Day;
 
 	public DayCreep(BaseStateMachine stateMachine, Creep newCreep)
 		: base(stateMachine)
@@ -33,13 +33,13 @@ public class DayCreep : BaseState
 
 	/// <summary>
 	/// Engaging takes two calls. The first frees the obstacle. The next records the guard spot and
-	/// switches to guard mode (4) if the foe still exists.
+	/// switches to guard mode if the foe still exists.
 	/// </summary>
 	public override int MustChangeState()
 	{
 		if (creepRef.Dead)
 		{
-			return 2;
+			return (int)CreepStates.Dead;
 		}
 		if (enemy)
 		{
@@ -50,7 +50,7 @@ public class DayCreep : BaseState
 				creepRef.NewDestination = creepRef.Enemy.transform.position;
 				creepRef.GuardPosition = creepRef.transform.position;
 				creepRef.Animation.Play("Run");
-				return 4;
+				return (int)CreepStates.GuardMode;
 			}
 			// The foe vanished between calls, so the obstacle is restored and the creep stays in
 			// this state.

@@ -6,7 +6,7 @@ public class DestroyCreep : BaseState
 
 	private float destroyTimer;
 
-	public override int TypeIdentifier => 3;
+	public override int TypeIdentifier => (int)CreepStates.Destroy;
 
 	public DestroyCreep(BaseStateMachine stateMachine, Creep newCreep)
 		: base(stateMachine)

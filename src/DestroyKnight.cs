@@ -6,7 +6,7 @@ public class DestroyKnight : BaseState
 
 	private float destroyTimer;
 
-	public override int TypeIdentifier => 3;
+	public override int TypeIdentifier => (int)KnightStates.Destroy;
 
 	public DestroyKnight(BaseStateMachine stateMachine, Knight newKni)
 		: base(stateMachine)

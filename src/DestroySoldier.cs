@@ -6,7 +6,7 @@ public class DestroySoldier : BaseState
 
 	private float destroyTimer;
 
-	public override int TypeIdentifier => 3;
+	public override int TypeIdentifier => (int)StateIdentifiers.SoldierStates.DESTROY_SOLDIER;
 
 	public DestroySoldier(BaseStateMachine stateMachine, Soldier newSol)
 		: base(stateMachine)

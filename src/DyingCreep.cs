@@ -6,7 +6,7 @@ public class DyingCreep : BaseState
 
 	private float deadTimer;
 
-	public override int TypeIdentifier => 2;
+	public override int TypeIdentifier => (int)CreepStates.Dead;
 
 	public DyingCreep(BaseStateMachine stateMachine, Creep newCreep)
 		: base(stateMachine)
@@ -30,10 +30,10 @@ public class DyingCreep : BaseState
 
 	public override int MustChangeState()
 	{
-		// After timeDieAnimation seconds, the creep hands over to the sinking state (3).
+		// After timeDieAnimation seconds, the creep hands over to the sinking state.
 		if (deadTimer >= creepRef.timeDieAnimation)
 		{
-			return 3;
+			return (int)CreepStates.Destroy;
 		}
 		return TypeIdentifier;
 	}

@@ -7,7 +7,7 @@ public class DyingKnight : BaseState
 
 	private float deadTimer;
 
-	public override int TypeIdentifier => 2;
+	public override int TypeIdentifier => (int)KnightStates.Dead;
 
 	public DyingKnight(BaseStateMachine stateMachine, Knight newKni)
 		: base(stateMachine)
@@ -36,10 +36,10 @@ public class DyingKnight : BaseState
 
 	public override int MustChangeState()
 	{
-		// After timeDieAnimation seconds, the knight moves to the sinking state (3).
+		// After timeDieAnimation seconds, the knight moves to the sinking state.
 		if (deadTimer >= knightRef.timeDieAnimation)
 		{
-			return 3;
+			return (int)KnightStates.Destroy;
 		}
 		return TypeIdentifier;
 	}

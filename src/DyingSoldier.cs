@@ -7,7 +7,7 @@ public class DyingSoldier : BaseState
 
 	private float deadTimer;
 
-	public override int TypeIdentifier => 2;
+	public override int TypeIdentifier => (int)StateIdentifiers.SoldierStates.DYING_SOLDIER;
 
 	public DyingSoldier(BaseStateMachine stateMachine, Soldier newSol)
 		: base(stateMachine)
@@ -36,10 +36,10 @@ public class DyingSoldier : BaseState
 
 	public override int MustChangeState()
 	{
-		// After timeDieAnimation seconds, the soldier moves to the sinking state (3).
+		// After timeDieAnimation seconds, the soldier moves to the sinking state.
 		if (deadTimer >= soldierRef.timeDieAnimation)
 		{
-			return 3;
+			return (int)StateIdentifiers.SoldierStates.DESTROY_SOLDIER;
 		}
 		return TypeIdentifier;
 	}

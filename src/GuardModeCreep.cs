@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The creep chases and hits a foe near GuardPosition. It returns to idle (0) once back at that
+/// The creep chases and hits a foe near GuardPosition. It returns to idle once back at that
 /// spot with no foe left.
 /// </summary>
 public class GuardModeCreep : BaseState
@@ -14,7 +14,7 @@ public class GuardModeCreep : BaseState
 
 	private float timerAttack;
 
-	public override int TypeIdentifier => 4;
+	public override int TypeIdentifier => (int)CreepStates.GuardMode;
 
 	public GuardModeCreep(BaseStateMachine stateMachine, Creep newCreep)
 		: base(stateMachine)
@@ -68,14 +68,14 @@ public class GuardModeCreep : BaseState
 	{
 		if (creepRef.Dead)
 		{
-			return 2;
+			return (int)CreepStates.Dead;
 		}
 		// Idle resumes only once the agent has come to a stop on the way back to the guard spot.
 		if (goBackToGuardPosition && creepRef.NavMeshAgent.velocity.magnitude <= Mathf.Epsilon)
 		{
 			goBackToGuardPosition = false;
 			creepRef.Animation.Play("Idle");
-			return 0;
+			return (int)CreepStates.Day;
 		}
 		if (creepRef.Enemy != null)
 		{

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.AI;
 
 /// <summary>
-/// The knight fights foes near GuardPosition and walks back to it, returning to idle (0) once
+/// The knight fights foes near GuardPosition and walks back to it, returning to idle once
 /// stopped there.
 /// </summary>
 public class GuardModeKnight : BaseState
@@ -21,7 +21,7 @@ public class GuardModeKnight : BaseState
 
 	private SoundFXManager sfxMng;
 
-	public override int TypeIdentifier => 5;
+	public override int TypeIdentifier => (int)KnightStates.GuardMode;
 
 	public GuardModeKnight(BaseStateMachine stateMachine, Knight newKni)
 		: base(stateMachine)
@@ -94,14 +94,14 @@ public class GuardModeKnight : BaseState
 	{
 		if (knightRef.Dead)
 		{
-			return 2;
+			return (int)KnightStates.Dead;
 		}
 		// A player order is honoured only once the agent is actually moving. Until then, guarding
 		// continues.
 		if (knightRef.PlayerOrderReceived && knightRef.NavMeshAgent.velocity.magnitude >= Mathf.Epsilon)
 		{
 			knightRef.PlayerOrderReceived = false;
-			return 1;
+			return (int)KnightStates.Run;
 		}
 		// While heading back, the guard spot is re-sent as the destination on every call.
 		if (goBackToGuardPosition)
@@ -113,7 +113,7 @@ public class GuardModeKnight : BaseState
 		if (goBackToGuardPosition && knightRef.NavMeshAgent.velocity.magnitude <= Mathf.Epsilon)
 		{
 			goBackToGuardPosition = false;
-			return 0;
+			return (int)KnightStates.Idle;
 		}
 		if (knightRef.Enemy != null && !knightRef.PlayerOrderReceived)
 		{

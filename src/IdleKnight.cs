@@ -8,7 +8,7 @@ public class IdleKnight : BaseState
 
 	private bool run;
 
-	public override int TypeIdentifier => 0;
+	public override int TypeIdentifier => (int)KnightStates.Idle;
 
 	public IdleKnight(BaseStateMachine stateMachine, Knight newKni)
 		: base(stateMachine)
@@ -30,13 +30,13 @@ public class IdleKnight : BaseState
 
 	/// <summary>
 	/// As in creep idle, engaging takes two calls: spot and free the obstacle, then record the
-	/// guard spot and switch to guard (5).
+	/// guard spot and switch to guard.
 	/// </summary>
 	public override int MustChangeState()
 	{
 		if (knightRef.Dead)
 		{
-			return 2;
+			return (int)KnightStates.Dead;
 		}
 		if (run)
 		{
@@ -46,7 +46,7 @@ public class IdleKnight : BaseState
 				knightRef.NewDestination = knightRef.Enemy.transform.position;
 				run = false;
 				knightRef.GuardPosition = knightRef.transform.position;
-				return 5;
+				return (int)KnightStates.GuardMode;
 			}
 			// The foe vanished between calls, so the obstacle is restored.
 			run = false;
@@ -57,10 +57,10 @@ public class IdleKnight : BaseState
 			run = true;
 			knightRef.NavMeshObstacle.enabled = false;
 		}
-		// Any agent movement, such as a move order, switches the knight to run (1).
+		// Any agent movement, such as a move order, switches the knight to run.
 		if (knightRef.NavMeshAgent.velocity.magnitude >= Mathf.Epsilon)
 		{
-			return 1;
+			return (int)KnightStates.Run;
 		}
 		return TypeIdentifier;
 	}

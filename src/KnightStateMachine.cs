@@ -2,9 +2,9 @@ public class KnightStateMachine : BaseStateMachine
 {
 	private Knight knightRef;
 
-	public override int InitialState => 0;
+	public override int InitialState => (int)KnightStates.Idle;
 
-	public override int NumStates => 6;
+	public override int NumStates => (int)KnightStates.Count;
 
 	public KnightStateMachine(Knight newKni)
 	{
@@ -16,11 +16,11 @@ public class KnightStateMachine : BaseStateMachine
 	/// </summary>
 	protected override void FillCustomStates()
 	{
-		states[0] = new IdleKnight(this, knightRef);
-		states[1] = new RunKnight(this, knightRef);
-		states[2] = new DyingKnight(this, knightRef);
-		states[3] = new DestroyKnight(this, knightRef);
-		states[4] = new AttackModeKnight(this, knightRef);
-		states[5] = new GuardModeKnight(this, knightRef);
+		states[(int)KnightStates.Idle] = new IdleKnight(this, knightRef);
+		states[(int)KnightStates.Run] = new RunKnight(this, knightRef);
+		states[(int)KnightStates.Dead] = new DyingKnight(this, knightRef);
+		states[(int)KnightStates.Destroy] = new DestroyKnight(this, knightRef);
+		states[(int)KnightStates.AttackMode] = new AttackModeKnight(this, knightRef);
+		states[(int)KnightStates.GuardMode] = new GuardModeKnight(this, knightRef);
 	}
 }

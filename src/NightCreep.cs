@@ -5,7 +5,7 @@ public class NightCreep : BaseState
 {
 	private Creep creepRef;
 
-	public override int TypeIdentifier => 1;
+	public override int TypeIdentifier => (int)CreepStates.Night;
 
 	public NightCreep(BaseStateMachine stateMachine, Creep newCreep)
 		: base(stateMachine)

@@ -6,7 +6,7 @@ public class RunKnight : BaseState
 
 	private int animationHash;
 
-	public override int TypeIdentifier => 1;
+	public override int TypeIdentifier => (int)KnightStates.Run;
 
 	public RunKnight(BaseStateMachine stateMachine, Knight newKni)
 		: base(stateMachine)
@@ -36,18 +36,17 @@ public class RunKnight : BaseState
 	{
 		if (knightRef.Dead)
 		{
-			return 2;
+			return (int)KnightStates.Dead;
 		}
-		// The knight is in reach within both obstacle radii plus 0.75, which switches it to attack
-		// (4).
+		// The knight is in reach within both obstacle radii plus 0.75, which switches it to attack.
 		if ((bool)knightRef.Enemy && Vector3.Distance(knightRef.transform.position, knightRef.Enemy.transform.position) <= knightRef.Enemy.NavMeshObstacle.radius + knightRef.NavMeshObstacle.radius + 0.75f)
 		{
-			return 4;
+			return (int)KnightStates.AttackMode;
 		}
 		// Once the agent has stopped with no foe in reach, the knight returns to idle.
 		if (knightRef.NavMeshAgent.velocity.magnitude <= Mathf.Epsilon)
 		{
-			return 0;
+			return (int)KnightStates.Idle;
 		}
 		return TypeIdentifier;
 	}
