@@ -28,7 +28,7 @@ public class AttackModeKnight : BaseState
 	public override void EnterState()
 	{
 		base.EnterState();
-		knightRef.Animator.SetBool(animationHash, value: true);
+		knightRef.Animator.SetBool(animationHash, true);
 		knightRef.PlayerOrderReceived = false;
 		timerAttack = 0f;
 		sfxMng = ObjRegistry.GetObj<SoundFXManager>();
@@ -37,7 +37,7 @@ public class AttackModeKnight : BaseState
 	public override void Update(float dt)
 	{
 		base.Update(dt);
-		if ((bool)knightRef.Enemy)
+		if (knightRef.Enemy)
 		{
 			Vector3 forward = knightRef.Enemy.transform.position - knightRef.transform.position;
 			knightRef.transform.rotation = Quaternion.LookRotation(forward);
@@ -59,7 +59,7 @@ public class AttackModeKnight : BaseState
 	public override void ExitState()
 	{
 		base.ExitState();
-		knightRef.Animator.SetBool(animationHash, value: false);
+		knightRef.Animator.SetBool(animationHash, false);
 	}
 
 	/// <summary>
@@ -78,7 +78,7 @@ public class AttackModeKnight : BaseState
 			knightRef.PlayerOrderReceived = false;
 			return (int)KnightStates.Run;
 		}
-		if ((bool)knightRef.Enemy)
+		if (knightRef.Enemy)
 		{
 			if (run)
 			{

@@ -26,7 +26,7 @@ public class AttackModeSoldier : BaseState
 	public override void EnterState()
 	{
 		base.EnterState();
-		soldierRef.Animator.SetBool(animationHash, value: true);
+		soldierRef.Animator.SetBool(animationHash, true);
 		soldierRef.PlayerOrderReceived = false;
 		// The timer restarts so the first hit waits for timeAttackReload.
 		timerAttack = 0f;
@@ -35,7 +35,7 @@ public class AttackModeSoldier : BaseState
 	public override void Update(float dt)
 	{
 		base.Update(dt);
-		if ((bool)soldierRef.Enemy)
+		if (soldierRef.Enemy)
 		{
 			Vector3 forward = soldierRef.Enemy.transform.position - soldierRef.transform.position;
 			soldierRef.transform.rotation = Quaternion.LookRotation(forward);
@@ -56,7 +56,7 @@ public class AttackModeSoldier : BaseState
 	public override void ExitState()
 	{
 		base.ExitState();
-		soldierRef.Animator.SetBool(animationHash, value: false);
+		soldierRef.Animator.SetBool(animationHash, false);
 	}
 
 	/// <summary>
@@ -75,7 +75,7 @@ public class AttackModeSoldier : BaseState
 			soldierRef.PlayerOrderReceived = false;
 			return (int)StateIdentifiers.SoldierStates.RUN_SOLDIER;
 		}
-		if ((bool)soldierRef.Enemy)
+		if (soldierRef.Enemy)
 		{
 			if (run)
 			{

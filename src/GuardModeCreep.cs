@@ -25,7 +25,7 @@ public class GuardModeCreep : BaseState
 	public override void Update(float dt)
 	{
 		base.Update(dt);
-		if (!(creepRef.Enemy != null) || creepRef.Enemy.Dead)
+		if (creepRef.Enemy == null || creepRef.Enemy.Dead)
 		{
 			return;
 		}

@@ -34,7 +34,7 @@ public class GuardModeKnight : BaseState
 	public override void EnterState()
 	{
 		base.EnterState();
-		knightRef.Animator.SetBool(runAnimationHash, value: true);
+		knightRef.Animator.SetBool(runAnimationHash, true);
 		knightRef.PlayerOrderReceived = false;
 		timerAttack = 0f;
 		sfxMng = ObjRegistry.GetObj<SoundFXManager>();
@@ -43,7 +43,7 @@ public class GuardModeKnight : BaseState
 	public override void Update(float dt)
 	{
 		base.Update(dt);
-		if (!(knightRef.Enemy != null) || knightRef.Enemy.Dead)
+		if (knightRef.Enemy == null || knightRef.Enemy.Dead)
 		{
 			return;
 		}
@@ -53,7 +53,7 @@ public class GuardModeKnight : BaseState
 		{
 			Vector3 forward = knightRef.Enemy.transform.position - knightRef.transform.position;
 			knightRef.transform.rotation = Quaternion.LookRotation(forward);
-			knightRef.Animator.SetBool(attackAnimationHash, value: true);
+			knightRef.Animator.SetBool(attackAnimationHash, true);
 			if (timerAttack >= knightRef.timeAttackReload)
 			{
 				timerAttack = 0f;
@@ -68,7 +68,7 @@ public class GuardModeKnight : BaseState
 		}
 		else
 		{
-			knightRef.Animator.SetBool(attackAnimationHash, value: false);
+			knightRef.Animator.SetBool(attackAnimationHash, false);
 			// A free obstacle lets the agent path, so the destination tracks the foe.
 			if (!knightRef.NavMeshObstacle.enabled)
 			{
@@ -87,7 +87,7 @@ public class GuardModeKnight : BaseState
 	public override void ExitState()
 	{
 		base.ExitState();
-		knightRef.Animator.SetBool(attackAnimationHash, value: false);
+		knightRef.Animator.SetBool(attackAnimationHash, false);
 	}
 
 	public override int MustChangeState()
@@ -144,7 +144,7 @@ public class GuardModeKnight : BaseState
 				// The stored position is offset by one unit so it differs from the foe's position
 				// on the next frame.
 				enemyPreviousPosition = knightRef.Enemy.transform.position + Vector3.up;
-				knightRef.Animator.SetBool(attackAnimationHash, value: false);
+				knightRef.Animator.SetBool(attackAnimationHash, false);
 				goBackToGuardPosition = false;
 			}
 		}
@@ -153,7 +153,7 @@ public class GuardModeKnight : BaseState
 			// With no foe near the guard spot, the enemy is cleared and the knight starts walking
 			// back.
 			knightRef.NavMeshObstacle.enabled = false;
-			knightRef.Animator.SetBool(attackAnimationHash, value: false);
+			knightRef.Animator.SetBool(attackAnimationHash, false);
 			knightRef.Enemy = null;
 			goBackToGuardPosition = true;
 		}

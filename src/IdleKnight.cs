@@ -20,7 +20,7 @@ public class IdleKnight : BaseState
 	public override void EnterState()
 	{
 		base.EnterState();
-		knightRef.Animator.SetBool(animationHash, value: false);
+		knightRef.Animator.SetBool(animationHash, false);
 	}
 
 	public override void Update(float dt)

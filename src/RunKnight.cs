@@ -18,14 +18,14 @@ public class RunKnight : BaseState
 	public override void EnterState()
 	{
 		base.EnterState();
-		knightRef.Animator.SetBool(animationHash, value: true);
+		knightRef.Animator.SetBool(animationHash, true);
 		knightRef.PlayerOrderReceived = false;
 	}
 
 	public override void Update(float dt)
 	{
 		base.Update(dt);
-		if ((bool)knightRef.Enemy)
+		if (knightRef.Enemy)
 		{
 			// The destination is re-targeted each frame so the knight follows a moving foe.
 			knightRef.NavMeshAgent.destination = knightRef.Enemy.transform.position;
@@ -39,7 +39,7 @@ public class RunKnight : BaseState
 			return (int)KnightStates.Dead;
 		}
 		// The knight is in reach within both obstacle radii plus 0.75, which switches it to attack.
-		if ((bool)knightRef.Enemy && Vector3.Distance(knightRef.transform.position, knightRef.Enemy.transform.position) <= knightRef.Enemy.NavMeshObstacle.radius + knightRef.NavMeshObstacle.radius + 0.75f)
+		if (knightRef.Enemy && Vector3.Distance(knightRef.transform.position, knightRef.Enemy.transform.position) <= knightRef.Enemy.NavMeshObstacle.radius + knightRef.NavMeshObstacle.radius + 0.75f)
 		{
 			return (int)KnightStates.AttackMode;
 		}
