@@ -14,10 +14,10 @@ public class AttackModeSoldier : BaseState
 
 	public override int TypeIdentifier => (int)StateIdentifiers.SoldierStates.ATTACK_MODE_SOLDIER;
 
-	public AttackModeSoldier(BaseStateMachine stateMachine, Soldier newKni)
+	public AttackModeSoldier(BaseStateMachine stateMachine, Soldier newSol)
 		: base(stateMachine)
 	{
-		soldierRef = newKni;
+		soldierRef = newSol;
 		animationHash = Animator.StringToHash("Attacking");
 		// The sound manager is fetched once, at construction, rather than on each entry.
 		sfxMng = ObjRegistry.GetObj<SoundFXManager>();

@@ -7,9 +7,9 @@ public class DestroyCatapult : BaseState
     Catapult catapultRef = null;
     float destroyTimer = 0f;
 
-    public DestroyCatapult(BaseStateMachine stateMachine, Catapult newSol) : base(stateMachine)
+    public DestroyCatapult(BaseStateMachine stateMachine, Catapult newCat) : base(stateMachine)
     {
-        catapultRef = newSol;
+        catapultRef = newCat;
     }
 
     /// <summary>

@@ -18,10 +18,7 @@ public class DestroyVillager : BaseState
 
 
 
-	/// <summary>
-	/// Reuses the DESTROY_SOLDIER value, as does DyingVillager's exit.
-	/// </summary>
-	public override int TypeIdentifier { get { return (int)StateIdentifiers.VillagerStates.DESTROY_SOLDIER; } }
+	public override int TypeIdentifier { get { return (int)StateIdentifiers.VillagerStates.DESTROY_VILLAGER; } }
 
 
 	public override void EnterState()

@@ -38,7 +38,7 @@ public class DyingVillager : BaseState
 
 	public override int MustChangeState()
 	{
-		return (deadTimer >= villagerRef.timeDieAnimation)? (int)StateIdentifiers.VillagerStates.DESTROY_SOLDIER : TypeIdentifier;
+		return (deadTimer >= villagerRef.timeDieAnimation)? (int)StateIdentifiers.VillagerStates.DESTROY_VILLAGER : TypeIdentifier;
 	}
 
 

@@ -33,12 +33,12 @@ public class GuardModeCreep : BaseState
 		// plus 1.5. For example, radii 0.5 and 0.5 give 2.5.
 		if (Vector3.Distance(creepRef.transform.position, creepRef.Enemy.transform.position) <= creepRef.NavMeshObstacle.radius + creepRef.Enemy.NavMeshObstacle.radius + 1.5)
 		{
-			Vector3 vector = creepRef.Enemy.transform.position - creepRef.transform.position;
+			Vector3 targetDirection = creepRef.Enemy.transform.position - creepRef.transform.position;
 			// LookRotation needs a non-zero direction, so turning is skipped when the two
 			// positions coincide.
-			if (vector != Vector3.zero)
+			if (targetDirection != Vector3.zero)
 			{
-				creepRef.transform.rotation = Quaternion.LookRotation(vector);
+				creepRef.transform.rotation = Quaternion.LookRotation(targetDirection);
 			}
 			creepRef.Animation.Play("Attack");
 			timerAttack += Time.deltaTime;

@@ -19,9 +19,9 @@ public class GuardModeSoldier : BaseState
 	/// Animator hashes are computed once here so Update does not hash the parameter names every
 	/// frame.
 	/// </summary>
-	public GuardModeSoldier(BaseStateMachine stateMachine, Soldier newKni) : base(stateMachine)
+	public GuardModeSoldier(BaseStateMachine stateMachine, Soldier newSol) : base(stateMachine)
 	{
-		soldierRef		= newKni;
+		soldierRef		= newSol;
 		runAnimationHash	= Animator.StringToHash("Moving");
 		attackAnimationHash	= Animator.StringToHash("Attacking");
 		sfxMng = ObjRegistry.GetObj<SoundFXManager>();

@@ -11,9 +11,9 @@ public class IdleSoldier : BaseState
 	private bool run;
 
 
-	public IdleSoldier(BaseStateMachine stateMachine, Soldier newKni) : base(stateMachine)
+	public IdleSoldier(BaseStateMachine stateMachine, Soldier newSol) : base(stateMachine)
 	{
-		soldierRef		= newKni;
+		soldierRef		= newSol;
 		animationHash	= Animator.StringToHash("Moving");
 	}
 

@@ -5,8 +5,7 @@
 public static class StateIdentifiers
 {
     /// <summary>
-    /// Matches VillagerStateMachine's constants. Slot 4 is the building state and slot 6 the
-    /// villager's destroy state.
+    /// Matches VillagerStateMachine's constants. Slot 4 is the building state.
     /// </summary>
     public enum VillagerStates
     {
@@ -16,7 +15,7 @@ public static class StateIdentifiers
         RETURN_RESOURCE_VILLAGER = 3,
         ATTACK_MODE_VILLAGER = 4,
         DYING_VILLAGER = 5,
-        DESTROY_SOLDIER = 6
+        DESTROY_VILLAGER = 6
     }
 
     /// <summary>
